@@ -14,11 +14,10 @@ using System.Xml.Serialization;
 using log4net;
 using Newtonsoft.Json;
 using Transcoding.ClassLib;
-using Transcoding.ClassLib.Interface;
 using Transcoding.ClassLib.Transmission;
 using Transcoding.Content;
 using Transcoding.Controls;
-using Transcoding.Entity;
+using Transcoding.ClassLib.Entity;
 using Transcoding.Utility;
 
 namespace Transcoding
@@ -95,6 +94,7 @@ namespace Transcoding
 
                 this.RightTip.DataContext = CustomerInfo.UserInfo;
                 this.txtPollingCycle.Text = CustomerInfo.TranscodingConfig.PollingCycle.ToString();
+                this.txtSuffixFilter.Text = CustomerInfo.TranscodingConfig.SuffixFilter;
                 this.txtTitle.Text = version;
                 this.dg3.ItemsSource = CustomerInfo.TranscodingConfig.PathConfigList;
                 //开启线程不断更新上传下载进度

@@ -10,7 +10,7 @@ namespace Transcoding.ClassLib
     /// <summary>
     /// 下载任务实体.
     /// </summary>
-    [XmlInclude(typeof(IJob)), XmlInclude(typeof(ZipJob)), XmlInclude(typeof(DownloadJob))]
+    [XmlInclude(typeof(IJob)), XmlInclude(typeof(ZipJob)), XmlInclude(typeof(DownloadJob)), XmlInclude(typeof(UnZipJob))]
     [XmlRoot("TranscodingDownloadTask")]
     public class TranscodingDownloadTask : INotifyPropertyChanged
     {

@@ -28,7 +28,9 @@ namespace Transcoding.Content
             DependencyProperty.Register("TitleString", typeof(string), typeof(InputStringWindow), new PropertyMetadata(""));
 
 
-        
+        /// <summary>
+        /// Read before showing as the initial text, and after closing as the trimmed result.
+        /// </summary>
         public string InputString
         {
             get { return (string)GetValue(InputStringProperty); }

@@ -10,16 +10,6 @@ namespace Transcoding.Content
     /// </summary>
     public partial class InputStringWindow : Window
     {
-        /// <summary>
-        /// Read before showing as the initial text, and after closing as the trimmed result.
-        /// </summary>
-        public String InputString;
-        public String TitleString;
-        public InputStringWindow()
-        {
-            InitializeComponent();
-        }
-
         private void btnOk_Click(object sender, RoutedEventArgs e)
         {
             // Trimmed, so spaces-only input returns an empty string.

@@ -21,6 +21,8 @@ namespace Transcoding.Content
 		public ucLogin()
 		{
             this.InitializeComponent();
+            //创建文件夹
+            LocalFileHelper.CreateDir();
 #region 设置语言
 
             ComboBox ddl = cboLang;
@@ -232,25 +234,10 @@ namespace Transcoding.Content
             this.WindowState = System.Windows.WindowState.Minimized;
         }
 
-        private void btnWindowsClose_Click(object sender, RoutedEventArgs e)
-        {
-            this.Close();
-        }
-
-        private void windowsMove_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
-        {
-            this.DragMove();
-        }
-
         private void btnRegister_Click(object sender, RoutedEventArgs e)
         {
             Process.Start(CONSTANT.SERVERREGISTRATIONURL);
         }
         #endregion
-
-        private void Window_Loaded(object sender, RoutedEventArgs e)
-        {
-            cboLang.SelectedIndex = 0;
-        }
 	}
 }

@@ -31,6 +31,9 @@ namespace Transcoding.ClassLib.Transmission
 
                     DownLoad dl = new DownLoad();
                     dl.GetServerNewFileList();                    //获取服务端文件列表 
+
+                    // 按设置的轮询间隔（分钟）等待下一次扫描
+                    Thread.Sleep(TimeSpan.FromMinutes(CustomerInfo.TranscodingConfig.PollingCycle));
                 }
                 Thread.Sleep(1000);
             }
@@ -46,10 +49,9 @@ namespace Transcoding.ClassLib.Transmission
             {
                 if (CustomerInfo.IsStartListen)
                 {
-                    // UploadTasks is added to through the dispatcher by UpLoad. If it changes
-                    // during this foreach, the enumerator throws, the catch marks the current task
-                    // Abnormal, and the loop exits.
-                    foreach (TranscodingUploadTask transcodingUploadTask in CustomerInfo.UploadTasks)
+                    // UploadTasks is added to through the dispatcher by UpLoad, so a snapshot is
+                    // enumerated; tasks added meanwhile are taken on the next pass.
+                    foreach (TranscodingUploadTask transcodingUploadTask in CustomerInfo.UploadTasks.ToList())
                     {
                         try
                         {

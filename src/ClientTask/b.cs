@@ -1,0 +1,15 @@
+namespace Transcoding.ClientTask
+{
+    /// <summary>
+    /// 发给服务端接口的单值参数，序列化为 JSON
+    /// </summary>
+    public class b<T>
+    {
+        public T Value { get; set; }
+
+        public b(T value)
+        {
+            Value = value;
+        }
+    }
+}
