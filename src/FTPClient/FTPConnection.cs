@@ -17,7 +17,6 @@ namespace FTPClient
         private StreamReader reader;
         private NetworkStream controlStream;
         private FTPMode mode;
-        private TcpListener activeListener;
 
         /// <summary>
         /// 当前传输文件的总字节数
@@ -219,7 +218,7 @@ namespace FTPClient
                 return data;
             }
             IPAddress local = ((IPEndPoint)controlClient.Client.LocalEndPoint).Address;
-            activeListener = new TcpListener(local, 0);
+            TcpListener activeListener = new TcpListener(local, 0);
             activeListener.Start();
             try
             {

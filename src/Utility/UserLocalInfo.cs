@@ -10,7 +10,7 @@ namespace Transcoding.Utility
         /// </summary>
         public static T Load(string fileName)
         {
-            return Helper.XmlFileToObject<T>(GetFilePath(fileName));
+            return LocalInfo<T>.Load(GetFileName(fileName));
         }
 
         /// <summary>
@@ -18,12 +18,15 @@ namespace Transcoding.Utility
         /// </summary>
         public static bool Save(T t, string fileName)
         {
-            return Helper.ToXmlFile(t, GetFilePath(fileName));
+            return LocalInfo<T>.Save(t, GetFileName(fileName));
         }
 
-        private static string GetFilePath(string fileName)
+        /// <summary>
+        /// 用户名作为文件名前的目录，LocalInfo 再加上 .xhy
+        /// </summary>
+        private static string GetFileName(string fileName)
         {
-            return string.Format(@"\{0}\{1}.xhy", CustomerInfo.UserInfo.UserName, fileName);
+            return CustomerInfo.UserInfo.UserName + @"\" + fileName;
         }
     }
 }
