@@ -179,10 +179,9 @@ namespace Transcoding.ClassLib.Transmission
 
                                 case DownloadStatus.Init:
                                     {
-                                        // Single throws unless exactly one configured path has a
-                                        // ServerPath equal to the task's ZipRootPath. That lands
-                                        // in the catch and stops this loop.
-                                        currentDownloadPath = CustomerInfo.TranscodingConfig.PathConfigList.Single(o => o.ServerPath == CustomerInfo.DownloadTasks[i].ZipRootPath);
+                                        // Every pair of one account shares its ServerPath: the first
+                                        // pair is the one whose scan queued these files.
+                                        currentDownloadPath = CustomerInfo.TranscodingConfig.PathConfigList.First(o => o.ServerPath == CustomerInfo.DownloadTasks[i].ZipRootPath);
                                         //读取本地已下载文件列表
                                         if (CustomerInfo.DownloadTasks[i].DownCompletFileList == null)
                                         {
@@ -246,7 +245,7 @@ namespace Transcoding.ClassLib.Transmission
 
                                 case DownloadStatus.Downloaded:
                                     {
-                                        currentDownloadPath = CustomerInfo.TranscodingConfig.PathConfigList.Single(o => o.ServerPath == CustomerInfo.DownloadTasks[i].ZipRootPath);
+                                        currentDownloadPath = CustomerInfo.TranscodingConfig.PathConfigList.First(o => o.ServerPath == CustomerInfo.DownloadTasks[i].ZipRootPath);
                                         // Unzips every file in the completed list, including those
                                         // from earlier tasks, into the configured save path.
                                         CustomerInfo.DownloadTasks[i].UnZipJob = new UnZipJob(CustomerInfo.DownloadTasks[i].DownCompletFileList, currentDownloadPath.SavePath);
