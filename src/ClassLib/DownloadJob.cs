@@ -117,8 +117,8 @@ namespace Transcoding.ClassLib
 
         public static int CompletedCount = 0;
         /// <summary>
-        /// Failures are only logged. The file is then not added to CompletFileList, so a later run
-        /// picks it again. tryCount is never read here.
+        /// A failure is logged and kept as ErrorMsg, so the job does not complete. The file is then
+        /// not added to CompletFileList, so a later run picks it again. tryCount is never read here.
         /// </summary>
         private void DownLoad(string ServerFilePath, int tryCount = 0)
         {
@@ -155,6 +155,7 @@ namespace Transcoding.ClassLib
             catch (Exception ex)
             {
                 LogHelper.WriteLog(ex.Message);
+                ErrorMsg = ex.Message;
             }
             finally
             {

@@ -71,8 +71,10 @@ namespace Transcoding.ClassLib
         #region Public Properties
 
         /// <summary>
-        /// 是否在running.
+        /// 是否在running. Not saved: a job that ran when the program closed starts again on the
+        /// next poll.
         /// </summary>
+        [XmlIgnore]
         public bool IsRunning
         {
             get
@@ -220,6 +222,9 @@ namespace Transcoding.ClassLib
                 // core stays busy while the job runs.
                 Thread.Sleep(0);
             }
+            // Rethrows what DoJob threw, so the completion handler sees it as e.Error. A false
+            // result means the job found nothing left to do (no zip to send, no file to fetch).
+            func.EndInvoke(result);
         }
 
         /// <summary>
@@ -237,18 +242,21 @@ namespace Transcoding.ClassLib
                     bw.DoWork += bw_DoWork;
                     bw.RunWorkerCompleted += bw_RunWorkerCompleted;
                 }
+                // A rerun starts with no error from the run before; the flag is set first, so a job
+                // that ends at once cannot have it set again after the completion handler.
+                ErrorMsg = string.Empty;
+                isRunning = true;
                 //执行上传job
                 bw.RunWorkerAsync();
-                isRunning = true;
             }
         }
         protected virtual void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // A job is marked complete only when it was not suspended or cancelled and reported no
-            // error; otherwise it stays incomplete and is retried on a later poll.
-            if(!isSuspended && !e.Cancelled && string.IsNullOrEmpty(ErrorMsg))
+            // A job is marked complete only when it was not suspended or cancelled and neither threw
+            // nor reported an error; otherwise it stays incomplete and is retried on a later poll.
+            this.IsRunning = false;
+            if(!isSuspended && !e.Cancelled && e.Error == null && string.IsNullOrEmpty(ErrorMsg))
             {
-                this.IsRunning = false;
                 this.IsCompleted = true;
                 this.CompleteTime = System.DateTime.Now;
                 // Progress is a fraction from 0 to 1, so 1 means finished.

@@ -49,7 +49,7 @@ namespace Transcoding.Tests
         }
 
         [Fact]
-        public void UploadWithWrongPasswordSetsErrorAndKeepsZip()
+        public void UploadWithWrongPasswordSetsErrorAndKeepsZipThenPollingRetriesIt()
         {
             string id = Guid.NewGuid().ToString();
             string zipPath = TestEnvironment.TempFolder + "\\" + id + ".zip";
@@ -71,6 +71,11 @@ namespace Transcoding.Tests
             Assert.False(uploadJob.IsCompleted);
             Assert.True(File.Exists(zipPath));
             Assert.False(File.Exists(Path.Combine(ftpRoot, "uploaded", id + ".zip")));
+
+            // The next polls start the failed job again, now with the right password.
+            TestEnvironment.Run(uploadJob, 10);
+            Assert.True(uploadJob.IsCompleted, uploadJob.ErrorMsg);
+            Assert.Equal("zip", File.ReadAllText(Path.Combine(ftpRoot, "uploaded", id + ".zip")));
         }
 
         [Fact]

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Transcoding.ClassLib;
@@ -76,6 +78,27 @@ namespace Transcoding.Tests
             Assert.Equal(serverFiles, ((DownloadJob)download.DownloadJob).ServerFilePathList);
             Assert.Equal("C:\\results", ((UnZipJob)download.UnZipJob).UnZipDir);
             Assert.Equal(serverFiles, ((UnZipJob)download.UnZipJob).ZipFileList);
+        }
+
+        [Fact]
+        public void JobRunningWhenTheProgramClosedRunsAgainAfterRestart()
+        {
+            CustomerInfo.UserInfo = new UserInfo { UserName = "tester01", account = "tester01" };
+            string source = TestEnvironment.NewFolder();
+            File.WriteAllText(Path.Combine(source, "a.mp4"), "video");
+            string id = Guid.NewGuid().ToString();
+            var uploads = new List<TranscodingUploadTask>
+            {
+                new TranscodingUploadTask { ID = id, Status = UploadStatus.Compression, ZipJob = new ZipJob(new List<string> { Path.Combine(source, "a.mp4") }, id) { IsRunning = true } }
+            };
+            string name = CONSTANT.USER_UPLOAD_TASK + "-" + id;
+
+            Assert.True(UserLocalInfo<List<TranscodingUploadTask>>.Save(uploads, name));
+            IJob zipJob = UserLocalInfo<List<TranscodingUploadTask>>.Load(name).Single().ZipJob;
+            TestEnvironment.Run(zipJob, 10);
+
+            Assert.True(zipJob.IsCompleted);
+            Assert.True(File.Exists(TestEnvironment.TempFolder + "\\" + id + ".zip"));
         }
     }
 }

@@ -68,9 +68,9 @@ namespace Transcoding.ClassLib.Transmission
                         Dictionary<string, long> fileList = FtpHelper.GetFileList(CONSTANT.FTP_ROOTPATH + CustomerInfo.UserInfo.account + "/" + path + "/" + item.ServerPath);
                         if (downloadedFile != null && fileList != null)
                         {
-                            // When the completed count equals the server file count the folder is
-                            // treated as unchanged and skipped, even if names differ.
-                            if (!downloadedFile.Count.Equals(fileList.Count))
+                            // The folder is skipped only when every file in it is already
+                            // downloaded; all files of an account share this one folder.
+                            if (fileList.Keys.Except(downloadedFile.Select(System.IO.Path.GetFileName)).Any())
                             {
                                 foreach (var file in fileList)
                                 {
@@ -104,9 +104,8 @@ namespace Transcoding.ClassLib.Transmission
                 catch (System.Exception e)
                 {
                     LogHelper.WriteLog(e,"Download.GetServerNewFileList");
-                    // An error on any folder ends the whole scan early, before the save below, so
-                    // names already added this run are not stored.
-                    return;
+                    // An error on any folder ends the scan of the folders after it; the names
+                    // already added this run are still stored below.
                 }
             }
             // Saves the seen-names list so that later scans skip archives already queued.

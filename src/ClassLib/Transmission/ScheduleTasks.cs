@@ -151,7 +151,7 @@ namespace Transcoding.ClassLib.Transmission
                         {
                             transcodingUploadTask.Status = UploadStatus.Abnormal;
                             LogHelper.WriteLog(ex);
-                            return;
+                            continue;
                         }
                     }
                 }
@@ -214,9 +214,8 @@ namespace Transcoding.ClassLib.Transmission
                                             }
                                         }
                                         
-                                        // ConvertAll never returns null, so this always runs, even
-                                        // when nothing is left and DoJob will just return false.
-                                        if (listDownloadFile != null)
+                                        // A job starts only when files are left to download.
+                                        if (listDownloadFile.Count > 0)
                                         {
                                             System.Windows.Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
                                             {
@@ -246,9 +245,10 @@ namespace Transcoding.ClassLib.Transmission
                                 case DownloadStatus.Downloaded:
                                     {
                                         currentDownloadPath = CustomerInfo.TranscodingConfig.PathConfigList.First(o => o.ServerPath == CustomerInfo.DownloadTasks[i].ZipRootPath);
-                                        // Unzips every file in the completed list, including those
-                                        // from earlier tasks, into the configured save path.
-                                        CustomerInfo.DownloadTasks[i].UnZipJob = new UnZipJob(CustomerInfo.DownloadTasks[i].DownCompletFileList, currentDownloadPath.SavePath);
+                                        // Unzips the files this task's job downloaded, not those of
+                                        // earlier tasks, into the configured save path.
+                                        DownloadJob downloadJob = (DownloadJob)CustomerInfo.DownloadTasks[i].DownloadJob;
+                                        CustomerInfo.DownloadTasks[i].UnZipJob = new UnZipJob(downloadJob.ServerFilePathList.FindAll(downloadJob.CompletFileList.Contains), currentDownloadPath.SavePath);
                                         CustomerInfo.DownloadTasks[i].UnZipJob.DoJobAsync();
                                         CustomerInfo.DownloadTasks[i].Status = DownloadStatus.DeCompression;
                                     }
@@ -283,7 +283,7 @@ namespace Transcoding.ClassLib.Transmission
                         {
                             CustomerInfo.DownloadTasks[i].Status = DownloadStatus.Abnormal;
                             LogHelper.WriteLog(ex);
-                            return;
+                            continue;
                         }
                     }
                 }

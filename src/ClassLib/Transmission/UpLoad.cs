@@ -65,10 +65,9 @@ namespace Transcoding.ClassLib.Transmission
                         lists.Add(fullName);
                         Console.WriteLine(Path.GetExtension(fullName));
                         // A file is taken if it is new and either the filter is empty, or its
-                        // extension is a key in VideoFormats.VideoFormat (such as "*.mp4"), or the
-                        // filter contains "*.*". Other filter text is never matched against the
-                        // extension.
-                        if ((existingFile == null || !existingFile.Contains(fullName)) && (pattern == "" || VideoFormats.VideoFormat.ContainsKey("*" + Path.GetExtension(fullName)) || pattern.Contains("*.*")))
+                        // extension is one of the filter's comma-separated patterns (such as
+                        // "*.mp4,*.mov"), or the filter contains "*.*".
+                        if ((existingFile == null || !existingFile.Contains(fullName)) && (pattern == "" || pattern.Replace(" ", "").Split(',').Contains("*" + Path.GetExtension(fullName)) || pattern.Contains("*.*")))
                         {
                             transcodingUploadTask.AssetFileList.Add(new Asset() { Size = fi.Length, Path = fullName });
                         }
