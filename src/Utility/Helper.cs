@@ -111,16 +111,16 @@ namespace Transcoding.Utility
                 string dirpath = filename.Substring(0, filename.LastIndexOf(@"\") + 1);
                 if (!Directory.Exists(dirpath))
                     Directory.CreateDirectory(dirpath);
+                //创建文件
+                var xs = new XmlSerializer(o.GetType());
+                // Written to a temporary file first: if Serialize throws, the method returns false
+                // and the earlier content stays.
+                using (var xtw = new XmlTextWriter(filename + ".tmp", System.Text.Encoding.UTF8))
+                    xs.Serialize(xtw, o);
                 //删除指定文件
                 if (File.Exists(filename))
                     File.Delete(filename);
-                //创建文件
-                var xs = new XmlSerializer(o.GetType());
-                // The old file is already deleted by this point. If Serialize throws, the method
-                // returns false and the earlier content is gone.
-                var xtw = new XmlTextWriter(filename, System.Text.Encoding.UTF8);
-                xs.Serialize(xtw, o);
-                xtw.Close();
+                File.Move(filename + ".tmp", filename);
                 return true;
             }
             catch (Exception ex)
@@ -180,9 +180,9 @@ namespace Transcoding.Utility
                     filename = AppDomain.CurrentDomain.BaseDirectory + "\\InfoFiles\\" + filename.TrimStart(@"\".ToCharArray());
                 //检测路径
                 string dirpath = filename.Substring(0, filename.LastIndexOf(@"\") + 1);
-                // The dot test looks at the whole path, so a dot in any folder name, including the
-                // start directory, also skips the ".xhy" suffix.
-                if (!filename.Contains("."))
+                // Only the file name is tested for a dot, so a dot in a folder name does not skip
+                // the ".xhy" suffix.
+                if (!Path.GetFileName(filename).Contains("."))
                     filename += ".xhy";
                 if (!Directory.Exists(dirpath))
                     Directory.CreateDirectory(dirpath);
@@ -278,8 +278,8 @@ namespace Transcoding.Utility
         }
 
         /// <summary>
-        /// Skips non-TreeViewItem elements on the way up the visual tree. Precondition: item must
-        /// sit inside another TreeViewItem.
+        /// Skips non-TreeViewItem elements on the way up the visual tree; null when item sits in no
+        /// other TreeViewItem.
         /// </summary>
         public static TreeViewItem GetParentItem(this TreeViewItem item)
         {
@@ -287,7 +287,7 @@ namespace Transcoding.Utility
             {
                 DependencyObject parent = VisualTreeHelper.GetParent(item);
                 TreeViewItem parentItem = parent as TreeViewItem;
-                while (parentItem == null)
+                while (parentItem == null && parent != null)
                 {
                     parent = VisualTreeHelper.GetParent(parent);
                     parentItem = parent as TreeViewItem;

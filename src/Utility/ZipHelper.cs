@@ -64,7 +64,8 @@ namespace Transcoding.Utility
         public bool ZipRenderFiles( string strZipPath, string strZipTopDirectoryPath, int intZipLevel, string strPassword, string[] filesOrDirectoriesPaths)
         {
             // Any failure is logged and rethrown rather than returned as false; false means only
-            // that no existing file or directory was found.
+            // that no existing file or directory was found. The archive is closed either way.
+            ZipOutputStream objZipOutputStream = null;
             try
             {
                 // Paths that are neither an existing file nor an existing directory are dropped
@@ -94,7 +95,7 @@ namespace Transcoding.Utility
                 if (strAllFilePaths.Count > 0)
                 {
                     // File.Create overwrites an existing archive at strZipPath.
-                    ZipOutputStream objZipOutputStream = new ZipOutputStream(System.IO.File.Create(strZipPath));
+                    objZipOutputStream = new ZipOutputStream(System.IO.File.Create(strZipPath));
                     // SharpZipLib takes levels from 0 (store only) up to 9 (smallest output).
                     objZipOutputStream.SetLevel(intZipLevel);
                     objZipOutputStream.Password = strPassword;
@@ -103,11 +104,12 @@ namespace Transcoding.Utility
                     {
                         //以下带*的是为了不把整个路径的信息写入ZIP而加
                         string strCurrentFilePath = strAllFilePaths[i].ToString();
-                        // Items ending in "/" get no entry but still count as completed.
+                        // Items ending in "\" (empty directories) get no entry but still count as
+                        // completed.
                         try
                         {
                             // 检测是否存在空目录 要特别注意这个 / 左右顺序和 ！=null
-                            if (strCurrentFilePath.Substring(strCurrentFilePath.Length - 1) == "/")
+                            if (strCurrentFilePath.Substring(strCurrentFilePath.Length - 1) == @"\")
                             {
                                 //不做任何处理,因为在渲染过程中，肯定会生成相应的目录结构，这些目录是空目录
                             }
@@ -174,6 +176,10 @@ namespace Transcoding.Utility
 
                 throw ex;
             }
+            finally
+            {
+                if (objZipOutputStream != null) objZipOutputStream.Dispose();
+            }
         }
 
 
@@ -225,7 +231,7 @@ namespace Transcoding.Utility
                     if (WithRootPath)
                     {
                         int splitIndex = strZipTopDirectoryPath.TrimEnd('\\').LastIndexOf('\\');
-                        string HeaderFolder = strZipTopDirectoryPath.Substring(splitIndex + 1) + @"\";
+                        string HeaderFolder = strZipTopDirectoryPath.TrimEnd('\\').Substring(splitIndex + 1) + @"\";
                         // A name ending in a separator marks a directory entry with no data.
                         ZipEntry entry = new ZipEntry(HeaderFolder);
                         entry.DateTime = DateTime.Now;
@@ -382,7 +388,7 @@ namespace Transcoding.Utility
 
                                 if (target.StartsWith(@"\"))
                                 {
-                                    target = target.Substring(0);
+                                    target = target.Substring(1);
                                 }
                                 target = specialDir + target;
                                 ZipEntry item = new ZipEntry(target);
@@ -487,8 +493,8 @@ namespace Transcoding.Utility
                                 }
                                 // If a drive such as "C:\" is still in the path (the item was not
                                 // under the top directory), the drive is dropped. Example:
-                                // "C:\data\empty\" becomes "data\empty\".
-                                Regex reg = new Regex(@"\w\:\\([^.]*)");
+                                // "C:\data\empty\" becomes "data\empty\", and "C:\data\a.mp4" "data\a.mp4".
+                                Regex reg = new Regex(@"\w\:\\(.*)");
                                 if (reg.IsMatch(strCurrentPath4SharpZipLib))
                                     strCurrentPath4SharpZipLib = reg.Match(strCurrentPath4SharpZipLib).Groups[1].Value;
 
@@ -502,9 +508,9 @@ namespace Transcoding.Utility
 
                                 if (strCurrentPath4SharpZipLib.StartsWith(@"\"))
                                 {
-                                    strCurrentPath4SharpZipLib = strCurrentPath4SharpZipLib.Substring(0);
+                                    strCurrentPath4SharpZipLib = strCurrentPath4SharpZipLib.Substring(1);
                                 }
-                                Regex reg = new Regex(@"\w\:\\([^.]*)");
+                                Regex reg = new Regex(@"\w\:\\(.*)");
                                 if (reg.IsMatch(strCurrentPath4SharpZipLib))
                                     strCurrentPath4SharpZipLib = reg.Match(strCurrentPath4SharpZipLib).Groups[1].Value;
 
@@ -571,11 +577,11 @@ namespace Transcoding.Utility
                 GetDirectoryFiles(strParenetDirectoryPath[i], AllFilesPath);
             }
 
-            // A directory with neither files nor subdirectories is added as itself so it still
-            // gets counted; its path has no trailing separator unless it was passed in with one.
+            // A directory with neither files nor subdirectories is added with a trailing "\", which
+            // the Zip* methods take as an empty directory, so it still gets counted.
             if (strFilesPath.Length == 0 && strParenetDirectoryPath.Length == 0)
             {
-                AllFilesPath.Add(strParentDirectoryPath);
+                AllFilesPath.Add(strParentDirectoryPath.TrimEnd('\\') + @"\");
             }
         }
 
