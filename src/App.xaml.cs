@@ -119,8 +119,11 @@ namespace Transcoding
                 }
                 catch (Exception ex)
                 {
-                    // Startup failures are logged and not rethrown.
+                    // Startup failures are logged and shown, and the program ends: without its
+                    // window and tray icon nothing else could end it.
                     Utility.LogHelper.WriteLog(ex.Message);
+                    CustomMessageBox.Show(ex.Message);
+                    System.Windows.Application.Current.Shutdown();
                 }
             }
         }

@@ -382,6 +382,8 @@ namespace Transcoding
             if (this.dg1.SelectedItem != null)
             {
                 var model = (TranscodingUploadTask)this.dg1.SelectedItem;
+                // A task that is not uploading yet has no job to pause.
+                if (model.UploadJob == null) return;
                 if (model.UploadJob.IsSuspended == false)
                 {
 
@@ -394,20 +396,14 @@ namespace Transcoding
             }
         }
 
+        // 重新开始: a paused upload goes on; a running one is left running.
         private void ReStart_Click(object sender, RoutedEventArgs e)
         {
             if (this.dg1.SelectedItem != null)
             {
                 var model = (TranscodingUploadTask)this.dg1.SelectedItem;
-                if (model.UploadJob.IsSuspended == false)
-                {
-
-                    model.UploadJob.Suspend();
-                }
-                else
-                {
-                    model.UploadJob.Resume();
-                }
+                if (model.UploadJob == null) return;
+                model.UploadJob.Resume();
             }
         }
     }

@@ -110,6 +110,8 @@ namespace Transcoding.Controls
             CustomMessageBox win = new CustomMessageBox(type);
             win.Title = title;
             win.Message = msg;
+            // Closed without a button (Alt+F4), the box answers Cancel, not the last box's answer.
+            messageBoxResult = MessageBoxResult.Cancel;
             win.ShowDialog();
             return messageBoxResult;
         }
