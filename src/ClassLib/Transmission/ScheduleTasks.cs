@@ -65,8 +65,8 @@ namespace Transcoding.ClassLib.Transmission
                                         // The space check is sent to the server as JSON built from
                                         // the user SID. Only the exact reply "True" counts as
                                         // enough space.
-                                        b<string> cb = new b<string>(transcodingUploadTask.ExtendInfo.UserSID);
-                                        string rs = RestfulHelper.PostJsonData(CONSTANT.RA_CHECKSPACE, Helper.ToJson(cb));
+                                        SingleValueParameter<string> parameter = new SingleValueParameter<string>(transcodingUploadTask.ExtendInfo.UserSID);
+                                        string rs = RestfulHelper.PostJsonData(CONSTANT.RA_CHECKSPACE, Helper.ToJson(parameter));
                                         if (rs == "True")
                                         {
                                             System.Windows.Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>

@@ -3,11 +3,11 @@ namespace Transcoding.ClientTask
     /// <summary>
     /// 发给服务端接口的单值参数，序列化为 JSON
     /// </summary>
-    public class b<T>
+    public class SingleValueParameter<T>
     {
         public T Value { get; set; }
 
-        public b(T value)
+        public SingleValueParameter(T value)
         {
             Value = value;
         }
