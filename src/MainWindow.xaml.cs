@@ -96,7 +96,7 @@ namespace Transcoding
                 this.txtPollingCycle.Text = CustomerInfo.TranscodingConfig.PollingCycle.ToString();
                 this.txtSuffixFilter.Text = CustomerInfo.TranscodingConfig.SuffixFilter;
                 this.txtTitle.Text = version;
-                this.dg3.ItemsSource = CustomerInfo.TranscodingConfig.PathConfigList;
+                this.dgPathConfig.ItemsSource = CustomerInfo.TranscodingConfig.PathConfigList;
                 //开启线程不断更新上传下载进度
                 new Thread((e) =>
                 {
@@ -115,8 +115,8 @@ namespace Transcoding
                     ScheduleTasks.DoDownloadTask();
                 }) { IsBackground = true }.Start();
                 //绑定本地任务列表
-                this.dg1.ItemsSource = CustomerInfo.UploadTasks;
-                this.dg2.ItemsSource = CustomerInfo.DownloadTasks;
+                this.dgUploadTasks.ItemsSource = CustomerInfo.UploadTasks;
+                this.dgDownloadTasks.ItemsSource = CustomerInfo.DownloadTasks;
 
 
             }
@@ -190,7 +190,7 @@ namespace Transcoding
         {
             if (MessageBoxResult.Yes == CustomMessageBox.Show("您确定要删除吗，删除后将无法恢复?", "删除确认", MessageBoxButton.YesNoCancel))
             {
-                CustomerInfo.TranscodingConfig.PathConfigList.Remove((PathConfig)dg3.SelectedItem);
+                CustomerInfo.TranscodingConfig.PathConfigList.Remove((PathConfig)dgPathConfig.SelectedItem);
                 UserLocalInfo<TranscodingConfig>.Save(CustomerInfo.TranscodingConfig, CONSTANT.CONFIGURATION_LOACALFILENAME);
             }
 
@@ -275,14 +275,14 @@ namespace Transcoding
         private void btnDeleteRecord(object sender, RoutedEventArgs e)
         {
 
-            if (this.dg1.SelectedItem != null)
+            if (this.dgUploadTasks.SelectedItem != null)
             {
-                CustomerInfo.UploadTasks.Remove((TranscodingUploadTask)this.dg1.SelectedItem);
+                CustomerInfo.UploadTasks.Remove((TranscodingUploadTask)this.dgUploadTasks.SelectedItem);
                 UserLocalInfo<List<TranscodingUploadTask>>.Save(CustomerInfo.UploadTasks.ToList(), CONSTANT.USER_UPLOAD_TASK);
             }
-            if (this.dg2.SelectedItem != null)
+            if (this.dgDownloadTasks.SelectedItem != null)
             {
-                CustomerInfo.DownloadTasks.Remove((TranscodingDownloadTask)this.dg2.SelectedItem);
+                CustomerInfo.DownloadTasks.Remove((TranscodingDownloadTask)this.dgDownloadTasks.SelectedItem);
                 UserLocalInfo<List<TranscodingDownloadTask>>.Save(CustomerInfo.DownloadTasks.ToList(), CONSTANT.USER_DOWNLOAD_TASK);
             }
 
@@ -377,11 +377,11 @@ namespace Transcoding
 
 
         //暂停下载或上传
-        private void Plause_Click(object sender, RoutedEventArgs e)
+        private void Pause_Click(object sender, RoutedEventArgs e)
         {
-            if (this.dg1.SelectedItem != null)
+            if (this.dgUploadTasks.SelectedItem != null)
             {
-                var model = (TranscodingUploadTask)this.dg1.SelectedItem;
+                var model = (TranscodingUploadTask)this.dgUploadTasks.SelectedItem;
                 // A task that is not uploading yet has no job to pause.
                 if (model.UploadJob == null) return;
                 if (model.UploadJob.IsSuspended == false)
@@ -399,9 +399,9 @@ namespace Transcoding
         // 重新开始: a paused upload goes on; a running one is left running.
         private void ReStart_Click(object sender, RoutedEventArgs e)
         {
-            if (this.dg1.SelectedItem != null)
+            if (this.dgUploadTasks.SelectedItem != null)
             {
-                var model = (TranscodingUploadTask)this.dg1.SelectedItem;
+                var model = (TranscodingUploadTask)this.dgUploadTasks.SelectedItem;
                 if (model.UploadJob == null) return;
                 model.UploadJob.Resume();
             }

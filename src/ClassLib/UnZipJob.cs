@@ -37,7 +37,7 @@ namespace Transcoding.ClassLib
             base.GetProgress();
 
             // Repeats s n times; for n of zero or less it returns an empty string.
-            Func<string, int, string> strCX = (s, n) =>
+            Func<string, int, string> fill = (s, n) =>
                 {
                     string res = string.Empty;
                     for (int i = 0; i < n; i++)
@@ -46,14 +46,14 @@ namespace Transcoding.ClassLib
                     return res;
                 };
 
-            var pro = string.Format("0.{0}{1}{2}{3}",
-                strCX.Invoke("0", 8 - this.zipHelper.CompletedZipFileCount.ToString().Length),
+            var progress = string.Format("0.{0}{1}{2}{3}",
+                fill.Invoke("0", 8 - this.zipHelper.CompletedZipFileCount.ToString().Length),
                 this.zipHelper.CompletedZipFileCount.ToString(), 
-                strCX.Invoke("0", 8 - this.zipHelper.TotalZipFileCount.ToString().Length),
+                fill.Invoke("0", 8 - this.zipHelper.TotalZipFileCount.ToString().Length),
                 this.zipHelper.TotalZipFileCount);
 
             // Invariant culture keeps the '.' as the decimal separator whatever the user's locale.
-            this.Progress = Convert.ToDecimal(pro, CultureInfo.InvariantCulture);
+            this.Progress = Convert.ToDecimal(progress, CultureInfo.InvariantCulture);
  
             return this.Progress;
         }

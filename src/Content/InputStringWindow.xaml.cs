@@ -18,7 +18,7 @@ namespace Transcoding.Content
             this.Close();
         }
 
-        private void Window_Loaded_1(object sender, RoutedEventArgs e)
+        private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             txtTitle.Text = TitleString;
             // Selecting all lets the user overwrite the suggested text by typing straight away.

@@ -21,7 +21,7 @@ namespace Transcoding.Content
         /// </summary>
         static Storyboard ShowAnimation { get; set; }
         Storyboard HideAnimation { get; set; }
-        DispatcherTimer timer1 = new DispatcherTimer();
+        DispatcherTimer hideTimer = new DispatcherTimer();
 
         public MessageWindow()
         {
@@ -50,14 +50,14 @@ namespace Transcoding.Content
             (ShowAnimation.Children[0] as DoubleAnimation).To = SystemParameters.WorkArea.Height - this.Height;
 
             //隐藏动画 
-            timer1.Interval = new TimeSpan(0, 0, 10);
+            hideTimer.Interval = new TimeSpan(0, 0, 10);
             // Closes itself ten seconds after creation, whether or not the user closed it first.
-            timer1.Tick += (s, e1) =>
+            hideTimer.Tick += (s, e1) =>
             {
-                timer1.Stop();
+                hideTimer.Stop();
                 this.Dispatcher.Invoke(new Action(() => { Close(); }));
             };
-            timer1.Start();
+            hideTimer.Start();
         }
 
         /// <summary>

@@ -130,10 +130,10 @@ namespace Transcoding.Content
             dc.Close();
 
             //渲染 
-            RenderTargetBitmap bmp3 = new RenderTargetBitmap((int)IdentifyCodeCanvas.Width,
+            RenderTargetBitmap bitmap = new RenderTargetBitmap((int)IdentifyCodeCanvas.Width,
                 (int)IdentifyCodeCanvas.Height, 96, 96, PixelFormats.Pbgra32);
-            bmp3.Render(dv);
-            ImageSource img = BitmapFrame.Create(bmp3);
+            bitmap.Render(dv);
+            ImageSource img = BitmapFrame.Create(bitmap);
             Image image = new Image();
             image.Stretch = Stretch.Fill;
             image.Source = img;
