@@ -18,10 +18,9 @@ namespace Transcoding
     public partial class App : System.Windows.Application
     {
         /// <summary>
-        /// Same value as SW_SHOWNORMAL: shows the window and restores it from minimized or
-        /// maximized.
+        /// Shows the window and restores it from minimized or maximized.
         /// </summary>
-        private const int WS_SHOWNORMAL = 1;
+        private const int SW_SHOWNORMAL = 1;
         //托盘
         static NotifyIcon trayIcon;
         [DllImport("User32.dll")]
@@ -132,7 +131,7 @@ namespace Transcoding
         {
             // Restore first, then bring to the front; SetForegroundWindow alone leaves a minimized
             // window minimized.
-            ShowWindowAsync(intPtr, WS_SHOWNORMAL);
+            ShowWindowAsync(intPtr, SW_SHOWNORMAL);
             SetForegroundWindow(intPtr);
         }
 
