@@ -125,9 +125,8 @@ namespace Transcoding.ClassLib
             try
             {
                 FileName = Path.GetFileName(ServerFilePath);
-                // Port 21 is fixed here, while uploads take CONSTANT.FTPPORT. FTPMODE must name an
-                // FTPMode member or Enum.Parse throws, and the catch only logs that.
-                ftp.Open(CONSTANT.FTPREMOTEHOST, 21, CONSTANT.FTPUSERNAME, CONSTANT.FTPPASSWORD, (FTPMode)Enum.Parse(typeof(FTPMode), CONSTANT.FTPMODE));
+                // FTPMODE must name an FTPMode member, or Enum.Parse throws into the catch.
+                ftp.Open(CONSTANT.FTPREMOTEHOST, CONSTANT.FTPPORT, CONSTANT.FTPUSERNAME, CONSTANT.FTPPASSWORD, (FTPMode)Enum.Parse(typeof(FTPMode), CONSTANT.FTPMODE));
                 // Saved under Temp with only the file name, so two server paths with the same name
                 // overwrite each other locally.
                 ftp.GetResumingFile(ServerFilePath, AppDomain.CurrentDomain.BaseDirectory + "Temp\\" + Path.GetFileName(ServerFilePath));
@@ -180,7 +179,7 @@ namespace Transcoding.ClassLib
             base.GetProgress();
             long total = ftp.TotalStreamLength;
             long completed = ftp.CompletedStreamLength;
-            return total == 0 ? 0 : (decimal)completed / (decimal)total;
+            return total == 0 ? 0 : (decimal)completed / total;
         }
 
         /// <summary>

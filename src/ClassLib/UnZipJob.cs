@@ -85,14 +85,11 @@ namespace Transcoding.ClassLib
                 //解压缩前文件存在
                 if (File.Exists(zipFilePath))
                 {
-                    string srcFileName, zipFileDir;
-                    srcFileName = zipFilePath;
-                    zipFileDir = UnZipDir;
                     //解压缩
                     string log=string.Empty;
                     // The log text is not used; success and failure both end in the archive being
                     // deleted.
-                    if (zipHelper.UnZipFile(srcFileName, zipFileDir, out log))
+                    if (zipHelper.UnZipFile(zipFilePath, UnZipDir, out log))
                     {
                         //解压缩完成删除zip文件
                         if (File.Exists(zipFilePath))

@@ -37,7 +37,7 @@ namespace Transcoding.ClassLib
             long total = ftp.TotalStreamLength;
             long completed = ftp.CompletedStreamLength;
             if (total != 0)
-                return (decimal)completed / (decimal)total;
+                return (decimal)completed / total;
             else return 0;
         }
 
@@ -63,12 +63,6 @@ namespace Transcoding.ClassLib
             string zipPath = AppDomain.CurrentDomain.BaseDirectory + "Temp";
             string fileName = string.Format("{0}\\{1}.zip", zipPath, FileName);
 
-            string FTPREMOTEHOST = CONSTANT.FTPREMOTEHOST;
-            string FTPREMOTEPATH = CONSTANT.FTPREMOTEPATH;
-            string FTPUSERNAME = CONSTANT.FTPUSERNAME;
-            string FTPPASSWORD = CONSTANT.FTPPASSWORD;
-            int FTPPORT = CONSTANT.FTPPORT;
-
             if (File.Exists(fileName))
             {
                 // The lock is on a new object each call, so it does not serialize.
@@ -76,8 +70,8 @@ namespace Transcoding.ClassLib
                 {
                     try
                     {
-                        ftp.Open(FTPREMOTEHOST, FTPPORT, FTPUSERNAME, FTPPASSWORD, (FTPMode)Enum.Parse(typeof(FTPMode), CONSTANT.FTPMODE));
-                        ftp.SendResumingFile(fileName, FTPREMOTEPATH);
+                        ftp.Open(CONSTANT.FTPREMOTEHOST, CONSTANT.FTPPORT, CONSTANT.FTPUSERNAME, CONSTANT.FTPPASSWORD, (FTPMode)Enum.Parse(typeof(FTPMode), CONSTANT.FTPMODE));
+                        ftp.SendResumingFile(fileName, CONSTANT.FTPREMOTEPATH);
                         if(File.Exists(fileName))File.Delete(fileName);
                         return true;
 

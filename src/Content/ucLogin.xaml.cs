@@ -25,11 +25,9 @@ namespace Transcoding.Content
             LocalFileHelper.CreateDir();
 #region 设置语言
 
-            ComboBox ddl = cboLang;
+            cboLang.ItemsSource = LangHelper.GetLangs();
 
-            ddl.ItemsSource = LangHelper.GetLangs();
-
-            ddl.SelectionChanged += (s, e) =>
+            cboLang.SelectionChanged += (s, e) =>
             {
                 if (e.AddedItems.Count > 0)
                     LangHelper.SwitchLang(e.AddedItems[0].ToString());
@@ -50,7 +48,7 @@ namespace Transcoding.Content
                 DateTime maxTime = CustomerInfo.LoginUserNames.Max(u => u.LastLoginTime);
                 LoginUserName currentUser = CustomerInfo.LoginUserNames.First(u => u.LastLoginTime == maxTime);
                 txtUserName.Text               = currentUser.UserName;
-                ddl.SelectedValue              = currentUser.LangType;
+                cboLang.SelectedValue          = currentUser.LangType;
                 ckbRememberMe.IsChecked        = currentUser.IsSavePassword;
                 txtPassword.Password           = currentUser.Password;
                 txtUserName.LostFocus         += (s, e) =>
@@ -60,7 +58,7 @@ namespace Transcoding.Content
                     {
                         ckbRememberMe.IsChecked = target.IsSavePassword;
                         if (txtPassword.Password.Length == 0) txtPassword.Password = target.Password;
-                        ddl.SelectedValue       = target.LangType;
+                        cboLang.SelectedValue   = target.LangType;
                     }
                 };
             }
