@@ -56,7 +56,7 @@ namespace Transcoding.Utility
                     if (tmpStr.Split(',') != null && tmpStr.Split(',').Length > 1)
                     {
                         string[] bytesArr = tmpStr.Split(',');
-                        // A falling count gives a negative difference. No unit test matches it, so
+                        // A falling count gives a negative difference. It is below every unit, so
                         // it prints in bytes, for example "-2048Byte/s".
                         string speed = Helper.ToGBMBKB(long.Parse(bytesArr[1]) - long.Parse(bytesArr[0])) + "/s";
                         return speed;
